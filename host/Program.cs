@@ -1,7 +1,4 @@
-/*
- * Starts the back end: the ABP application of the host module, the saved files, errors as status
- * codes, and a route for each service operation.
- */
+// Starts the back end: the ABP application, saved files, errors as status codes, routes.
 using Volo.Abp;
 using Volo.Abp.Application.Services;
 using Volo.Abp.Authorization;
@@ -10,11 +7,9 @@ using Volo.Abp.Modularity;
 using Zalvotia.Ics.RoofBolter;
 using Zalvotia.Ics.RoofBolter.EntityFrameworkCore;
 using Zalvotia.Ics.RoofBolter.Infos;
-using Zalvotia.Ics.RoofBolter.Infos.Dtos;
 using Zalvotia.Ics.RoofBolter.Records;
-using Zalvotia.Ics.RoofBolter.Records.Dtos;
 
-Directory.CreateDirectory("wwwroot"); // static files come only from a web root that exists at start
+Directory.CreateDirectory("wwwroot"); // else no static files are served
 var builder = WebApplication.CreateBuilder(args);
 var abpApplication = await builder.Services.AddApplicationAsync<RoofBolterHostModule>();
 var app = builder.Build();
@@ -22,10 +17,7 @@ await abpApplication.InitializeAsync(app.Services);
 
 app.Use(async (context, next) =>
 {
-    try
-    {
-        await next();
-    }
+    try { await next(); }
     catch (Exception e) when (e is EntityNotFoundException or UserFriendlyException or AbpAuthorizationException)
     {
         context.Response.StatusCode = e is EntityNotFoundException ? 404 : 403;
@@ -34,28 +26,27 @@ app.Use(async (context, next) =>
 });
 app.UseStaticFiles();
 
-MapCrud<IRoofBolterClientAppService, RoofBolterClientDto, RoofBolterClientGetListInput, CreateUpdateRoofBolterClientDto>("roof-bolter-client");
-MapCrud<IRoofBolterTestDataAppService, RoofBolterTestDataDto, RoofBolterTestDataGetListInput, CreateUpdateRoofBolterTestDataDto>("roof-bolter-test-data");
-MapCrud<IRoofBolterPhotoAppService, RoofBolterPhotoDto, RoofBolterPhotoGetListInput, CreateUpdateRoofBolterPhotoDto>("roof-bolter-photo");
+MapCrud("roof-bolter-client", (IRoofBolterClientAppService service) => service);
+MapCrud("roof-bolter-test-data", (IRoofBolterTestDataAppService service) => service);
+MapCrud("roof-bolter-photo", (IRoofBolterPhotoAppService service) => service);
 app.MapGet("/api/app/roof-bolter-photo/all-list/{recordId}", (Guid recordId, IRoofBolterPhotoAppService service) => service.GetAllListAsync(recordId));
 app.Run();
 
-void MapCrud<TService, TDto, TGetListInput, TCreateUpdateInput>(string name)
-    where TService : ICrudAppService<TDto, Guid, TGetListInput, TCreateUpdateInput>
+// crud gives the service as its CRUD interface, from which the DTO types are inferred.
+void MapCrud<TService, TDto, TGetListInput, TCreateUpdateInput>(string name, Func<TService, ICrudAppService<TDto, Guid, TGetListInput, TCreateUpdateInput>> crud)
     where TGetListInput : new()
 {
     var routes = app.MapGroup("/api/app/" + name);
-    routes.MapGet("/{id}", (Guid id, TService service) => service.GetAsync(id));
-    // Every field of the list input is optional: it is bound from the query string as configuration.
+    routes.MapGet("/{id}", (Guid id, TService service) => crud(service).GetAsync(id));
     routes.MapGet("/", (HttpRequest request, TService service) =>
     {
         var input = new TGetListInput();
         new ConfigurationBuilder().AddInMemoryCollection(request.Query.ToDictionary(q => q.Key, q => (string)q.Value)).Build().Bind(input);
-        return service.GetListAsync(input);
+        return crud(service).GetListAsync(input);
     });
-    routes.MapPost("/", (TCreateUpdateInput input, TService service) => service.CreateAsync(input));
-    routes.MapPut("/{id}", (Guid id, TCreateUpdateInput input, TService service) => service.UpdateAsync(id, input));
-    routes.MapDelete("/{id}", (Guid id, TService service) => service.DeleteAsync(id));
+    routes.MapPost("/", (TCreateUpdateInput input, TService service) => crud(service).CreateAsync(input));
+    routes.MapPut("/{id}", (Guid id, TCreateUpdateInput input, TService service) => crud(service).UpdateAsync(id, input));
+    routes.MapDelete("/{id}", (Guid id, TService service) => crud(service).DeleteAsync(id));
 }
 
 [DependsOn(typeof(RoofBolterApplicationModule), typeof(RoofBolterEntityFrameworkCoreModule))]

@@ -1,5 +1,5 @@
 /*
- * The domain and application-contracts layers; their classes are registered by convention.
+ * The domain and application-contracts layers.
  */
 using Volo.Abp.Modularity;
 

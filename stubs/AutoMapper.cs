@@ -1,4 +1,4 @@
-// Stand-in for ABP's Volo.Abp.AutoMapper and .Json (not served): one mapper from the configurators; System.Text.Json.
+// Stand-in for ABP's Volo.Abp.AutoMapper and .Json (not served).
 using System.Text.Json;
 using AutoMapper;
 using Microsoft.Extensions.DependencyInjection;
@@ -24,9 +24,7 @@ namespace Volo.Abp.AutoMapper
             return services.AddSingleton(provider => new MapperConfiguration(expression =>
             {
                 foreach (var configurator in provider.GetRequiredService<IOptions<AbpAutoMapperOptions>>().Value.Configurators)
-                {
                     configurator(new AbpAutoMapperConfigurationContext(expression, provider));
-                }
             }).CreateMapper());
         }
     }

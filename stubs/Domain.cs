@@ -1,4 +1,4 @@
-// Stand-in for ABP's Volo.Abp.Ddd.Domain and .EntityFrameworkCore (not served); each change is saved at once.
+// Stand-in for ABP's Volo.Abp.Ddd.Domain and .EntityFrameworkCore (not served).
 using System.Linq.Expressions;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.DependencyInjection;
@@ -11,7 +11,7 @@ namespace Volo.Abp.Domain.Entities
         public TKey Id { get; set; }
     }
 
-    public class EntityNotFoundException(Type entityType, object id) : AbpException($"There is no {entityType.Name} with id {id}.");
+    public class EntityNotFoundException(Type entityType, object id) : AbpException($"No {entityType.Name} {id}");
 }
 
 namespace Volo.Abp.Domain.Repositories
@@ -37,10 +37,7 @@ namespace Volo.Abp.Domain.Repositories.EntityFrameworkCore
 
         public Task<IQueryable<TEntity>> GetQueryableAsync() => Task.FromResult<IQueryable<TEntity>>(DbContext.Set<TEntity>());
 
-        public async Task<TEntity> GetAsync(TKey id)
-        {
-            return await DbContext.Set<TEntity>().FindAsync(id) ?? throw new EntityNotFoundException(typeof(TEntity), id);
-        }
+        public async Task<TEntity> GetAsync(TKey id) => await DbContext.Set<TEntity>().FindAsync(id) ?? throw new EntityNotFoundException(typeof(TEntity), id);
 
         public Task<List<TEntity>> GetListAsync(Expression<Func<TEntity, bool>> predicate) => DbContext.Set<TEntity>().Where(predicate).ToListAsync();
 

@@ -1,4 +1,4 @@
-// Stand-in for the maker's Zalvotia.Abp.Upload (not served): saves files under wwwroot/, which the host serves.
+// Stand-in for the maker's Zalvotia.Abp.Upload (not served): files go under wwwroot/.
 using Volo.Abp.DependencyInjection;
 using Volo.Abp.Modularity;
 

@@ -1,6 +1,5 @@
 /*
- * Persistence on EF Core and SQLite: the DbContext on the "Default" connection string, created at
- * start, and the repositories.
+ * EF Core on SQLite: the DbContext, created at start, and the repositories.
  */
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
@@ -13,7 +12,6 @@ using Zalvotia.Ics.RoofBolter.Records;
 
 namespace Zalvotia.Ics.RoofBolter.EntityFrameworkCore;
 
-[DependsOn(typeof(RoofBolterDomainModule))]
 public class RoofBolterEntityFrameworkCoreModule : AbpModule
 {
     public override void ConfigureServices(ServiceConfigurationContext context)

@@ -1,5 +1,5 @@
 /*
- * A roof bolter client, its repository and its service contract.
+ * Roof bolter clients.
  */
 using Volo.Abp.Application.Services;
 using Volo.Abp.Domain.Entities;

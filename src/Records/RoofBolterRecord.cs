@@ -1,6 +1,5 @@
 /*
- * Work records (written by another part of the system), their test data and photos, repositories
- * and service contracts.
+ * Work records (written elsewhere), their test data and photos.
  */
 using Volo.Abp.Application.Dtos;
 using Volo.Abp.Application.Services;
@@ -20,7 +19,6 @@ public class RoofBolterTestData : Entity<Guid>
     public Guid RecordId { get; set; }
     public DateTime SampleTime { get; set; }
     public int PasswayNum { get; set; }
-    // Waveform samples as JSON text, such as "[1.5,2]".
     public string WaveData { get; set; }
     public DateTime CreationTime { get; set; }
 }
@@ -33,7 +31,6 @@ public class RoofBolterPhoto : Entity<Guid>
 
 public interface IRoofBolterRecordRepository : IRepository<RoofBolterRecord, Guid>
 {
-    // Null when no record has that serial number.
     Task<RoofBolterRecord> GetBySerialNoAsync(string serialNo);
 }
 

@@ -41,7 +41,6 @@ public class RoofBolterPhotoDto : EntityDto<Guid>
 
 public class CreateUpdateRoofBolterPhotoDto
 {
-    // Serial number of the work record that the photo belongs to.
     public string SerialNo { get; set; }
     public string ImageBase64 { get; set; }
 }
