@@ -56,8 +56,10 @@ public class RoofBolterTests
         Assert.Equal([255, 216, 255], File.ReadAllBytes("wwwroot" + photo.ImageUrl));
         Assert.Equal(photo.Id, Assert.Single((await photos.GetAllListAsync(record.Id)).Items).Id);
         Assert.Empty((await photos.GetListAsync(new() { RecordId = Guid.NewGuid() })).Items);
+        Directory.Delete("wwwroot", true);
         var error = await Assert.ThrowsAsync<UserFriendlyException>(() => photos.CreateAsync(new() { SerialNo = "SN-404", ImageBase64 = "" }));
         Assert.Equal("SerialNo=SN-404不存在", error.Message);
+        Assert.False(Directory.Exists("wwwroot"));
     }
 
     [Fact]

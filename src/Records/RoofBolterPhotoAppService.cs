@@ -69,12 +69,12 @@ namespace Zalvotia.Ics.RoofBolter.Records
             var result = await base.MapToEntityAsync(createInput);
             // Input that is not valid base64 makes this throw a FormatException.
             var fileBytes = Convert.FromBase64String(createInput.ImageBase64);
-            result.ImageUrl = await UploadFileAppService.SaveImageAsync($"roof-bolter/photo_{result.Id}.jpg", fileBytes);
             var record = await RecordRepository.GetBySerialNoAsync(createInput.SerialNo);
             if (record == null)
             {
                 throw new UserFriendlyException($"SerialNo={createInput.SerialNo}不存在");
             }
+            result.ImageUrl = await UploadFileAppService.SaveImageAsync($"roof-bolter/photo_{result.Id}.jpg", fileBytes);
 
             result.RecordId = record.Id;
             return result;
